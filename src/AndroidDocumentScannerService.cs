@@ -21,7 +21,7 @@ namespace WmsPro.Droid.DocumentScanning
         {
             // RegisterForActivityResult must run before the activity is started, so Initialize
             // belongs in OnCreate; if it never runs, the launcher stays null and OnSuccess
-            // launches nothing.
+            // completes the scan with null.
             _scannerLauncher = activity.RegisterForActivityResult(
                 new ActivityResultContracts.StartIntentSenderForResult(),
                 this);
@@ -84,8 +84,8 @@ namespace WmsPro.Droid.DocumentScanning
             if (currentActivity == null)
                 return null;
 
-            // Each call replaces the pending source, so a second call before the first finishes
-            // leaves the first await never completing.
+            // A second call before the first finishes supersedes it: the first completes with null.
+            _taskCompletionSource?.TrySetResult(null);
             _taskCompletionSource = new TaskCompletionSource<DocumentScanResult>();
 
             var options = new GmsDocumentScannerOptions.Builder()
@@ -100,20 +100,22 @@ namespace WmsPro.Droid.DocumentScanning
             task.AddOnSuccessListener(this);
             task.AddOnFailureListener(this);
 
-            // Completes only through OnFailure or OnActivityResult; if the launcher was never
-            // registered, this await does not return.
+            // Completes through OnFailure, OnSuccess without a launcher, or OnActivityResult.
             return await _taskCompletionSource.Task;
         }
 
         public void OnSuccess(Java.Lang.Object result)
         {
-            // Without a registered launcher the intent sender is dropped and no result is ever
-            // set.
+            // Without a registered launcher the scanner cannot start, so the scan completes with null.
             if (result is Android.Content.IntentSender senderResult && _scannerLauncher != null)
             {
                 _scannerLauncher.Launch(
                     new IntentSenderRequest.Builder(senderResult).Build()
                 );
+            }
+            else
+            {
+                TrySetResult(null);
             }
         }
 
@@ -139,8 +141,8 @@ namespace WmsPro.Droid.DocumentScanning
             }
 
             var scanningResult = GmsDocumentScanningResult.FromActivityResultIntent(activityResult.Data);
-            // A result with no pages is treated as failed even if a PDF object exists.
-            if (scanningResult?.Pages == null)
+            // Only the PDF was asked for, so Pages is null; the PDF is checked below.
+            if (scanningResult == null)
             {
                 TrySetResult(null);
                 return;
