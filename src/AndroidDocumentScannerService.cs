@@ -153,7 +153,7 @@ namespace WmsPro.Droid.DocumentScanning
             {
                 // Only the Uri path is returned, not the full Uri, so callers receive a file path
                 // string.
-                TrySetResult(new DocumentScanResult(pdf.Uri.Path.ToString(),pdf.PageCount));
+                TrySetResult(new DocumentScanResult(pdf.Uri.Path,pdf.PageCount));
             }
             else
             {
