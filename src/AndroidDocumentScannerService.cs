@@ -173,8 +173,8 @@ namespace WmsPro.Droid.DocumentScanning
                 }
                 // Flag 0 asks for no extra metadata; a missing package throws
                 // NameNotFoundException and counts as inactive.
-                var googlePlayPackageInfo = packageManager.GetApplicationInfo("com.android.vending", 0);
-                return googlePlayPackageInfo.Enabled; 
+                var googlePlayAppInfo = packageManager.GetApplicationInfo("com.android.vending", 0);
+                return googlePlayAppInfo.Enabled; 
             }
             catch (Android.Content.PM.PackageManager.NameNotFoundException)
             {
